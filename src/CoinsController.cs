@@ -21,6 +21,7 @@ public class CoinsController : MonoBehaviour
     float FreeCoinsCastSpeed = 0.5f;
     void Start()
     {
+        Instance = this;
         InitTimer();
         if (PlayerPrefs.HasKey("PlayerCoins"))
         {

@@ -7,6 +7,7 @@ using Telsafen.Runner.Storage;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 using Random = UnityEngine.Random;
 
 public class LobbyController : MonoBehaviour, IPunCallbacks {

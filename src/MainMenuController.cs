@@ -1,3 +1,4 @@
+using Telsafen.Runner.Storage;
 using UnityEngine;
 
 public class MainMenuController : MonoBehaviour
@@ -46,7 +47,7 @@ public class MainMenuController : MonoBehaviour
         // Empty input keeps the previously saved name.
         if (str != string.Empty)
         {
-            PlayerPrefs.SetString("PlayerName", str);
+            UserStorage.Name = str;
         }
     }
 }

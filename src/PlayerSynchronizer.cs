@@ -17,8 +17,8 @@ public class PlayerSynchronizer : PunBehaviour, IControls, IPunObservable
         string nickname = (string) instantiationData[2];
         
         // A lane equal to this player's ID is your own runner. Other objects this client owns
-        // count as System, and the rest as Enemy.
-        PlayerType playerType = PhotonNetwork.player.ID == lane? PlayerType.Self : (photonView.isMine ? PlayerType.System : PlayerType.Enemy);
+        // are bots, and the rest are other players over the network.
+        PlayerType playerType = PhotonNetwork.player.ID == lane? PlayerType.Me : (photonView.isMine ? PlayerType.Bot : PlayerType.Network);
         GameController.Instance.InitPlayerVisuals(lane, playerType, skin, this, nickname);
     }
 

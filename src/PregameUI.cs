@@ -1,4 +1,3 @@
-using Telsafen.Runner.Networking;
 using Telsafen.Runner.Storage;
 using UnityEngine;
 

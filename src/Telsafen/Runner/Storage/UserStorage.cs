@@ -10,9 +10,6 @@ namespace Telsafen.Runner.Storage
         /// </summary>
         private const string PlayerCoinsKey = "PlayerCoins";
         private const string SkinIdkey = "SkinId";
-        /// <summary>
-        /// PlayerPrefs keys are case-sensitive, so this is a separate entry from "PlayerName".
-        /// </summary>
         private const string nameKey = "playername";
 
         public static int PlayerCoins

@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 namespace TelsaFen.Trappist.Client.Util
@@ -23,10 +24,13 @@ namespace TelsaFen.Trappist.Client.Util
         }
 
         /// <summary>
-        /// The body is empty, so calls have no effect.
+        /// Logs the method that called this one, followed by the notice if there is one.
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void PrintCaller( string notice = null )
         {
+            var caller = new System.Diagnostics.StackTrace().GetFrame(1).GetMethod();
+            Debug.Log(caller.DeclaringType.Name + "." + caller.Name + (notice == null ? "" : ": " + notice));
         }
     }
 }
