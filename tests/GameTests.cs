@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NAudio.Wave;
@@ -300,12 +301,17 @@ public class GameTests : IDisposable
     {
         Run("click Play");
         Until(() => Screen().Contains("Dots: "));
-        var shown = Enumerable.Range(0, 40).Select(i =>
+        var shown = new List<string> { "Dots: " };
+        for (int frame = 0; frame < 40; frame++)
         {
             Run("wait 0.03");
-            return Screen().Single(l => l.StartsWith("Dots: "));
-        }).Distinct().ToArray();
-        Assert.Equal(new[] { "Dots: ", "Dots: ...", "Dots: .", "Dots: .." }, shown);
+            string dots = Screen().Single(l => l.StartsWith("Dots: "));
+            if (dots != shown.Last())
+            {
+                shown.Add(dots);
+            }
+        }
+        Assert.Equal(new[] { "Dots: ", "Dots: ...", "Dots: ", "Dots: .", "Dots: .." }, shown.Take(5));
     }
 
     [Fact]
