@@ -73,9 +73,10 @@ public static class Program
                 break;
             case "key":
                 var key = argument.Split(' ');
-                Input.SetKey(key[0] == "space" ? KeyCode.Space : KeyCode.Return, true);
+                var code = key[0] == "space" ? KeyCode.Space : KeyCode.Return;
+                Input.SetKey(code, true);
                 Wait(Number(key[1]));
-                Input.SetKey(key[0] == "space" ? KeyCode.Space : KeyCode.Return, false);
+                Input.SetKey(code, false);
                 break;
             case "drag":
                 Drag(Number(argument));

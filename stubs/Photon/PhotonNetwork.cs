@@ -199,11 +199,6 @@ public class PhotonPlayer
 {
     public int ID { get; internal set; }
     public string NickName { get; set; }
-
-    public override string ToString()
-    {
-        return "#" + ID + " '" + NickName + "'";
-    }
 }
 
 public class RoomOptions

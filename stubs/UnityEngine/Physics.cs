@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.dll): box colliders, ray casts, layers and animators.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -19,29 +20,28 @@ namespace UnityEngine
             return a.x < d.x && c.x < b.x && a.y < d.y && c.y < b.y && a.z < d.z && c.z < b.z;
         }
 
-        /// <summary>Whether the ray enters the box within maxDistance (slab test).</summary>
+        /// <summary>Whether the ray enters the box within maxDistance.</summary>
         internal bool Hit(Ray ray, float maxDistance)
         {
             float near = 0, far = maxDistance;
-            var min = new[] { Min.x, Min.y, Min.z };
-            var max = new[] { Max.x, Max.y, Max.z };
-            var origin = new[] { ray.origin.x, ray.origin.y, ray.origin.z };
-            var direction = new[] { ray.direction.x, ray.direction.y, ray.direction.z };
-            for (int i = 0; i < 3; i++)
-            {
-                if (direction[i] == 0)
-                {
-                    if (origin[i] < min[i] || origin[i] > max[i])
-                    {
-                        return false;
-                    }
-                    continue;
-                }
-                float t1 = (min[i] - origin[i]) / direction[i], t2 = (max[i] - origin[i]) / direction[i];
-                near = Mathf.Clamp(System.Math.Min(t1, t2), near, float.MaxValue);
-                far = Mathf.Clamp(System.Math.Max(t1, t2), float.MinValue, far);
-            }
+            Vector3 min = Min, max = Max;
+            Slab(ray.origin.x, ray.direction.x, min.x, max.x, ref near, ref far);
+            Slab(ray.origin.y, ray.direction.y, min.y, max.y, ref near, ref far);
+            Slab(ray.origin.z, ray.direction.z, min.z, max.z, ref near, ref far);
             return near <= far;
+        }
+
+        /// <summary>Narrows [near, far] to the distances where the ray is between min and max on one axis.</summary>
+        static void Slab(float origin, float direction, float min, float max, ref float near, ref float far)
+        {
+            if (direction == 0)
+            {
+                far = origin < min || origin > max ? -1 : far;
+                return;
+            }
+            float t1 = (min - origin) / direction, t2 = (max - origin) / direction;
+            near = Math.Max(near, Math.Min(t1, t2));
+            far = Math.Min(far, Math.Max(t1, t2));
         }
     }
 

@@ -35,11 +35,6 @@ namespace UnityEngine
             float distance = Distance(current, target);
             return distance <= maxDistanceDelta || distance == 0 ? target : current + (target - current) * (maxDistanceDelta / distance);
         }
-
-        public override string ToString()
-        {
-            return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z);
-        }
     }
 
     /// <summary>Only the identity rotation is used.</summary>
@@ -92,7 +87,7 @@ namespace UnityEngine
         /// <summary>The maximum is excluded.</summary>
         public static int Range(int min, int max)
         {
-            return max <= min ? min : random.Next(min, max);
+            return random.Next(min, max);
         }
 
         /// <summary>The maximum is included.</summary>
@@ -167,7 +162,7 @@ namespace UnityEngine
     {
         public const int ScreenWidth = 1080;
         public const int ScreenHeight = 1920;
-        public float orthographicSize = 5;
+        const float OrthographicSize = 5;
 
         /// <summary>The active camera tagged "MainCamera".</summary>
         public static Camera main
@@ -177,7 +172,7 @@ namespace UnityEngine
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            float unitsPerPixel = 2 * orthographicSize / ScreenHeight;
+            float unitsPerPixel = 2 * OrthographicSize / ScreenHeight;
             return transform.position + new Vector3((position.x - ScreenWidth / 2) * unitsPerPixel, (position.y - ScreenHeight / 2) * unitsPerPixel, position.z);
         }
     }
