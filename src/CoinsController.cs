@@ -66,11 +66,12 @@ public class CoinsController : MonoBehaviour
     {
         if (coins!=coinsInHUD)
         {
-            // The HUD count eases toward the real balance. Within 5 coins it jumps straight there,
-            // because the int cast of a small Lerp step can stall short of the target.
+            // The HUD count eases toward the real balance. The Lerp starts one coin on, because
+            // the int cast of a small Lerp step would stall short of the target. Within 5 coins
+            // it jumps straight there.
             if (Mathf.Abs(coinsInHUD-coins)>5)
             {
-                coinsInHUD = (int)Mathf.Lerp(coinsInHUD, coins, Time.deltaTime * 10);
+                coinsInHUD = (int)Mathf.Lerp(coinsInHUD + (coins > coinsInHUD ? 1 : -1), coins, Time.deltaTime * 10);
             }
             else
             {

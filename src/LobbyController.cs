@@ -182,8 +182,9 @@ public class LobbyController : MonoBehaviour, IPunCallbacks {
         int playersInRoom = PhotonNetwork.room.PlayerCount;
         Debug.LogFormat("room has {0} players", playersInRoom);
         // Player IDs are used directly as lanes 1 to 4, so a client with a higher ID cannot get a
-        // lane and returns to the menu.
+        // lane, leaves the room and returns to the menu.
         if (PhotonNetwork.player.ID > 4) {
+            PhotonNetwork.LeaveRoom();
             SceneManager.LoadScene("MainMenuScene");
         }
         else {
@@ -210,6 +211,11 @@ public class LobbyController : MonoBehaviour, IPunCallbacks {
 
     public void OnPhotonPlayerConnected(PhotonPlayer newPlayer) {
         Debug.LogFormat("OnPhotonPlayerConnected: {0}", newPlayer);
+        // The master sees a fourth human join here, not in its own OnJoinedRoom.
+        if (PhotonNetwork.isMasterClient && PhotonNetwork.room.PlayerCount == 4) {
+            StopCoroutine(startWithBotsCoroutine);
+            SendGameStarted();
+        }
     }
 
     public void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) {

@@ -46,8 +46,9 @@ public class VoiceInput : MonoBehaviour, IControls
        
         int minFreq, maxFreq;
         Microphone.GetDeviceCaps(micString, out minFreq, out maxFreq);
-        // The clip is a one-second loop, so positions wrap at clip.samples.
-        clip = Microphone.Start(micString, true, 1, Mathf.Clamp(RecorderFrequency, minFreq, maxFreq));
+        // The clip is a one-second loop, so positions wrap at clip.samples. Caps of zero and zero
+        // mean the device takes any rate.
+        clip = Microphone.Start(micString, true, 1, minFreq == 0 && maxFreq == 0 ? RecorderFrequency : Mathf.Clamp(RecorderFrequency, minFreq, maxFreq));
         readHead = Microphone.GetPosition(micString);
     }
  
@@ -86,12 +87,13 @@ public class VoiceInput : MonoBehaviour, IControls
         {
             return;
         }
-        // This always reads the whole 170-sample buffer, however many new samples there are.
+        // This always reads the whole 170-sample buffer, but only the new samples in it count:
+        // past the write head lie samples from a second ago.
         clip.GetData(buffer, readHead);
         readHead = (readHead + samplesAvaliable) % clip.samples;
 
-        float min = buffer.Min();
-        float max = buffer.Max();
+        float min = buffer.Take(samplesAvaliable).Min();
+        float max = buffer.Take(samplesAvaliable).Max();
 
         // Half the peak-to-peak range serves as the loudness.
         float volume = (max - min) / 2;

@@ -131,6 +131,7 @@ public class GameTests : IDisposable
     [Fact]
     public void FullTimerVideoGivesTwentyCoinsAndRestartsTheTimer()
     {
+        Application.targetFrameRate = 120;
         Run("click Video", "wait 1");
         var screen = Screen();
         Assert.Contains("Coins: 20", screen);
@@ -183,7 +184,7 @@ public class GameTests : IDisposable
     public void VoiceStepsAboveTheStepThresholdAndJumpsOncePerShoutAsKeysDo()
     {
         string wav = Path.GetTempFileName();
-        // Three seconds of silence, then a second each of murmur, talk and a held shout.
+        // Three seconds of silence, then a second each of murmur, talk and a held shout, then silence.
         var sound = new[] { 0f, 0f, 0f, 0.05f, 0.3f, 0.8f }.SelectMany(volume =>
             Enumerable.Range(0, 8000).Select(i => volume * (float) Math.Sin(i * 0.2))).ToArray();
         using (var writer = new WaveFileWriter(wav, new WaveFormat(8000, 16, 1)))
@@ -209,6 +210,10 @@ public class GameTests : IDisposable
         Assert.True(steps > 5 && jumps == 1);
         Until(() => Time.time > start + 5.9);
         Assert.Equal(2, jumps);
+        Until(() => Time.time > start + 6.2);
+        steps = 0;
+        Until(() => Time.time > start + 6.9);
+        Assert.Equal(0, steps);
         File.Delete(wav);
     }
 

@@ -19,15 +19,16 @@ namespace UnityEngine
             get { return Load() ? new[] { path } : new string[0]; }
         }
 
+        /// <summary>Zero and zero: the device records at any rate.</summary>
         public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq)
         {
-            minFreq = maxFreq = Load() ? rate : 0;
+            minFreq = maxFreq = 0;
         }
 
-        /// <summary>A looping clip of lengthSec seconds that fills with the file from now on (silence after its end).</summary>
+        /// <summary>A looping clip of lengthSec seconds that fills with the file, at the clip's rate, from now on (silence after its end).</summary>
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
-            recording = Load() ? new AudioClip(sound, frequency, lengthSec * frequency) : null;
+            recording = Load() ? new AudioClip(sound, rate, frequency, lengthSec * frequency) : null;
             return recording;
         }
 
@@ -72,13 +73,15 @@ namespace UnityEngine
     {
         readonly float[] sound;
         readonly float[] data;
+        readonly int rate;
         readonly int frequency;
         readonly double start = Engine.now;
         long written;
 
-        internal AudioClip(float[] sound, int frequency, int samples)
+        internal AudioClip(float[] sound, int rate, int frequency, int samples)
         {
             this.sound = sound;
+            this.rate = rate;
             this.frequency = frequency;
             data = new float[samples];
         }
@@ -101,7 +104,8 @@ namespace UnityEngine
         {
             for (long heard = (long) ((Engine.now - start) * frequency); written < heard; written++)
             {
-                data[written % data.Length] = written < sound.Length ? sound[written] : 0;
+                long at = written * rate / frequency;
+                data[written % data.Length] = at < sound.Length ? sound[at] : 0;
             }
             return (int) (written % data.Length);
         }
